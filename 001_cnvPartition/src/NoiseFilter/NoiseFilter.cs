@@ -14,9 +14,7 @@ using System.Linq;
 using System.IO;
 using System.Web.UI;
 using System.Windows.Forms;
-using columnplugin;
 using cnvPartition;
-using Ralnedex.SeasonalRpt;
 
 namespace NoiseFilter
 {
@@ -815,6 +813,63 @@ namespace NoiseFilter
                 value += v1[i] * v2[i];
             }
             return value;
+        }
+    }
+
+    /// <summary>
+    /// Fixed-size rows x columns matrix of doubles. Like Vector, copies of the struct share one
+    /// array, so the solver's in-place row swaps and eliminations reach the caller's matrix.
+    /// </summary>
+    public struct Matrix
+    {
+        readonly int rows;
+        readonly int columns;
+        public double[,] matrix;
+
+        public Matrix(int rows, int columns)
+        {
+            this.rows = rows;
+            this.columns = columns;
+            matrix = new double[rows, columns];
+        }
+
+        public double this[int i, int j]
+        {
+            get { return matrix[i, j]; }
+            set { matrix[i, j] = value; }
+        }
+
+        public int GetRows()
+        {
+            return rows;
+        }
+
+        /// <summary>
+        /// Row i copied into a new Vector.
+        /// </summary>
+        public Vector GetRowVector(int i)
+        {
+            double[] row = new double[columns];
+            for (int j = 0; j < columns; j++)
+            {
+                row[j] = matrix[i, j];
+            }
+            return new Vector(row);
+        }
+
+        /// <summary>
+        /// Swaps two rows in place, as Vector.GetSwap swaps two entries; the returned Matrix shares
+        /// the same array.
+        /// </summary>
+        public Matrix GetRowSwap(int m, int n)
+        {
+            for (int j = 0; j < columns; j++)
+            {
+                double t = matrix[m, j];
+                matrix[m, j] = matrix[n, j];
+                matrix[n, j] = t;
+            }
+            return this;
         }
     }
 }

@@ -7,6 +7,11 @@ using System.Runtime.CompilerServices;
 
 namespace NoiseFilter {
   /// <summary>
+  /// The model function a fit evaluates: the y value at x for the given parameters.
+  /// </summary>
+  public delegate double evalFunc(double x, double[] param);
+
+  /// <summary>
   /// LMControlType - settings and results of the least squares fitting.
   /// </summary>
   public class LMControlType {

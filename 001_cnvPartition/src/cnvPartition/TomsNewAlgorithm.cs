@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Ralnedex.BeadStudio.ColumnPlugin;
+using Ralnedex.GenomeStudio.ColumnPlugin;
 using AlgLibNET;
 using System.Windows.Forms;
 
