@@ -176,10 +176,9 @@ namespace cnvPartition
         	string configFile = Path.Combine(configPath, dllFile);
             // A missing config file is treated as fatal: the constructor throws rather than
             // falling back to the field defaults, so no instance exists without the file.
-            if(File.Exists(configFile)){
+            if(File.Exists(configFile + ".config")){
             	// OpenExeConfiguration is given the path of the assembly itself; it reads the
-            	// .config file that sits beside that path, while the existence check only looks at
-            	// the assembly file.
+            	// .config file that sits beside that path, the file checked above.
             	config = ConfigurationManager.OpenExeConfiguration(configFile);
                 appSettings = config.AppSettings.Settings;
                 
@@ -189,7 +188,7 @@ namespace cnvPartition
             }else{
             	// Throwing here means callers that construct this class must handle the missing
             	// file case themselves.
-            	throw new Exception("Missing config file: "+configFile);
+            	throw new Exception("Missing config file: "+configFile + ".config");
             }
         }
         
