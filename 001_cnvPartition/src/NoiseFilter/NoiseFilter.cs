@@ -96,6 +96,12 @@ namespace NoiseFilter
                 count++;
                 accumulatedSum += inputList[ctr];
 
+                if (ctr >= period)
+                {
+                    if(float.IsNaN(inputList[ctr-period]) == false)
+                        accumulatedSum -= inputList[ctr - period];
+                }
+
                 if (ctr >= period - 1)
                 {
                     smoothedVal = accumulatedSum / period;
@@ -104,12 +110,6 @@ namespace NoiseFilter
                 else
                 {
                     outputList.Add(inputList[ctr]);
-                }
-
-                if (ctr >= period)
-                {
-                    if(float.IsNaN(inputList[ctr-period]) == false)
-                        accumulatedSum -= inputList[ctr - period];
                 }
 
                 if (count == period)

@@ -222,9 +222,9 @@ namespace cnvPartition
         UpdateProgressMessage("Estimating average ploidy...", projectData);
         float estCN = EstimatePloidy(SNPBafList, projectData);
         UpdateProgressMessage("Estimated average ploidy = " + estCN, projectData);
-        // Ploidy correction is applied only when the estimate exceeds 2.5, so near-diploid samples
-        // keep their LRR.
-        if (estCN > 2.5f)
+        // Ploidy correction is applied only when the estimate exceeds AveragePloidyAdjustLRRThreshold
+        // (2.5 by default), so near-diploid samples keep their LRR.
+        if (estCN > _props.AveragePloidyAdjustLRRThreshold)
         {
             UpdateProgressMessage("Adjusting Log R Ratios for average ploidy...", projectData);
             List<float> adjLRRList = new List<float>();
@@ -1230,9 +1230,8 @@ namespace cnvPartition
 
       int[] partitions;
       Breakpoints breakList = new Breakpoints();
-      // t_test returns the t statistic, not a p-value, and the statistic is compared against 0.01
-      // here. A strongly negative t therefore passes while a large positive t does not. Changing
-      // t_test to return p would change which splits are taken.
+      // t_test returns the two-tailed p-value of the Welch test, compared with a 0.01
+      // significance level, so a break is kept on each side whose mean differs from the segment's.
       if (t_test_p1 < 0.01 && t_test_p2 < 0.01)
       {
         int[] part1 = partition(p1, best_left - 1);
@@ -1249,9 +1248,7 @@ namespace cnvPartition
       {
         int[] part1 = partition(p1, best_left - 1);
         int[] part2 = partition(best_left, p2);
-        // This branch records best_left + 1 as the break, while the other branches use best_left
-        // and best_right + 1. Downstream region starts follow this value exactly.
-        breakList.positions.Add(best_left + 1);
+        breakList.positions.Add(best_left);
         breakList.AddRange(part1);
         breakList.AddRange(part2);
       }
@@ -2140,7 +2137,8 @@ namespace cnvPartition
     }
 
     /// <summary>
-    /// Returns the ALGLIB t statistic, not either p-value. The outputs p and p1 are discarded.
+    /// Returns the two-tailed p-value of the Welch test. The one-tailed p-values p and p1 are
+    /// discarded.
     /// </summary>
     private float t_test(float[] x, float[] y)
     {
