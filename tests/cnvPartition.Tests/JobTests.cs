@@ -13,12 +13,6 @@ namespace cnvPartition.Tests
     /// </summary>
     public class JobTests
     {
-        private static SampleBuilder LossAndGain(SampleBuilder builder)
-        {
-            return builder.Add("1", 500, 2).Add("1", 200, 1).Add("1", 800, 2)
-                .Add("2", 900, 2).Add("2", 200, 3).Add("2", 400, 2);
-        }
-
         private static SampleBuilder Normal(SampleBuilder builder)
         {
             return builder.Add("1", 2000, 2).Add("2", 2000, 2);
@@ -27,7 +21,7 @@ namespace cnvPartition.Tests
         [Fact]
         public void CallsLossAndGainIncludingOneAtTheEndOfAChromosome()
         {
-            SampleBuilder sample = LossAndGain(new SampleBuilder()).Add("3", 850, 2).Add("3", 150, 1);
+            SampleBuilder sample = new SampleBuilder().LossAndGain().Add("3", 850, 2).Add("3", 150, 1);
 
             Assert.Equal(new[] { "1:500-699=1", "2:900-1099=3", "3:850-999=1" },
                 Host.Regions(Host.Plugin(), sample.Build()));
@@ -107,14 +101,14 @@ namespace cnvPartition.Tests
             plugin.GetType().GetProperty("DataType").SetValue(plugin, "Sequencing");
 
             Assert.Equal(new[] { "1:500-699=1", "2:900-1099=3" },
-                Host.Regions(plugin, LossAndGain(new SampleBuilder { Sequencing = true, LrrNoise = 0.12 }).Build()));
+                Host.Regions(plugin, new SampleBuilder { Sequencing = true, LrrNoise = 0.12 }.LossAndGain().Build()));
         }
 
         [Fact]
         public void LogDiagnosticInfoWritesTheLogFiles()
         {
             string sampleId = "Diag" + DateTime.Now.Ticks;
-            Host.Regions(Host.Plugin("LogDiagnosticInfo", true), LossAndGain(new SampleBuilder()).Build(sampleId: sampleId));
+            Host.Regions(Host.Plugin("LogDiagnosticInfo", true), new SampleBuilder().LossAndGain().Build(sampleId: sampleId));
 
             string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Ralnedex", "cnvPartition");
             string[] files = Directory.GetFiles(folder, "*_" + sampleId + "_*.txt");
@@ -132,7 +126,7 @@ namespace cnvPartition.Tests
             try
             {
                 File.WriteAllText(config, original.Replace("key=\"ConfidenceThreshold\" value=\"\"", "key=\"ConfidenceThreshold\" value=\"1000\""));
-                Assert.Equal(new[] { "2:900-1099=3" }, Host.Regions(Host.Plugin(), LossAndGain(new SampleBuilder()).Build()));
+                Assert.Equal(new[] { "2:900-1099=3" }, Host.Regions(Host.Plugin(), new SampleBuilder().LossAndGain().Build()));
 
                 File.Delete(config);
                 Exception error = Assert.Throws<TargetInvocationException>(() => Program.LoadPlugin());

@@ -56,8 +56,7 @@ namespace cnvPartition.Tests
         public void ConfidenceThresholdAndMinProbeCountFilterTheRegions()
         {
             // The loss scores about 700 and the gain about 1200; each spans 199 probe steps.
-            Func<HostSample> sample = () => new SampleBuilder().Add("1", 500, 2).Add("1", 200, 1).Add("1", 800, 2)
-                .Add("2", 900, 2).Add("2", 200, 3).Add("2", 400, 2).Build();
+            Func<HostSample> sample = () => new SampleBuilder().LossAndGain().Build();
 
             Assert.Equal(new[] { "2:900-1099=3" }, Host.Regions(Host.Plugin("ConfidenceThreshold", 1000f), sample()));
             Assert.Equal(new[] { "1:500-699=1", "2:900-1099=3" }, Host.Regions(Host.Plugin("MinProbeCount", 199), sample()));

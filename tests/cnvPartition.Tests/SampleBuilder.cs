@@ -76,6 +76,13 @@ namespace cnvPartition.Tests
             return this;
         }
 
+        /// <summary>A one-copy loss on chromosome 1 (probes 500-699) and a gain on 2 (900-1099).</summary>
+        public SampleBuilder LossAndGain()
+        {
+            return Add("1", 500, 2).Add("1", 200, 1).Add("1", 800, 2)
+                .Add("2", 900, 2).Add("2", 200, 3).Add("2", 400, 2);
+        }
+
         public HostSample Build(string gender = "Female", string sampleId = "S1")
         {
             HostSample sample = new HostSample(records.Count, sampleId, gender);
