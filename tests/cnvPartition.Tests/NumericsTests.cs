@@ -49,7 +49,7 @@ namespace cnvPartition.Tests
         }
 
         [Fact]
-        public void PolynomialModelFitsACubic()
+        public void PolynomialAndLinearModelsFitTheirPoints()
         {
             // As CorrectGCWavePolynomial uses it: the type first, then the points, then the fit.
             AnalyteModel model = new AnalyteModel();
@@ -66,6 +66,20 @@ namespace cnvPartition.Tests
                 new System.Func<double, double, bool>((a, b) => System.Math.Abs(a - b) < 1e-3));
             Assert.Equal(1 - 2 * 0.5 + 3 * 0.25 - 4 * 0.125, model.RFU(0.5f), 5);
             Assert.True(model.Norm < 1e-5);
+
+            // LINEAR: points on 3x + 2 give back intercept 2 and slope 3, and Conc inverts RFU.
+            AnalyteModel line = new AnalyteModel();
+            for (int x = 1; x <= 20; x++)
+            {
+                line.AddPoint(x, 3 * x + 2);
+            }
+            line.Type = AnalyteModel.ModelType.LINEAR;
+
+            Assert.Equal(2, line.ParamA(), 3);
+            Assert.Equal(3, line.ParamB(), 3);
+            Assert.Equal(32, line.RFU(10), 3);
+            Assert.Equal(10, line.Conc(32), 3);
+            Assert.True(line.Norm < 1e-3);
         }
 
         [Fact]

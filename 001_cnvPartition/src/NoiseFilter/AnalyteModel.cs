@@ -652,7 +652,7 @@ namespace NoiseFilter
                     res += param[i] * Math.Pow(x, i);
                 }
             } else if (_type == ModelType.LINEAR) {
-                res = _fitParameters[0] + x * _fitParameters[1];
+                res = param[0] + x * param[1];
             } else {
                 res = x;
             }
