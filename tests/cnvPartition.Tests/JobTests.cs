@@ -32,10 +32,14 @@ namespace cnvPartition.Tests
         public void ReportsLongCopyNeutralHomozygousRunAsLohRegion()
         {
             SampleBuilder sample = new SampleBuilder().Add("1", 500, 2).Add("1", 200, 1).Add("1", 800, 2)
-                .Add("2", 600, 2).Add("2", 300, 2, homozygous: true).Add("2", 600, 2);
+                .Add("2", 600, 2).Add("2", 300, 2, homozygous: true).Add("2", 600, 2)
+                .Add("3", 300, 2, homozygous: true).Add("3", 1200, 2);
 
-            Assert.Equal(new[] { "1:500-699=1", "2:599-902=2 LOH Region" },
+            Assert.Equal(new[] { "1:500-699=1", "2:599-902=2 LOH Region", "3:0-300=2 LOH Region" },
                 Host.Regions(Host.Plugin(), sample.Build()));
+            // The confidence is the chi-square of the run's 304 calls, Het Freq 0.4 each: 304 * 2 / 3.
+            Assert.Equal(304 * 2 / 3.0, Host.Plugin().EvaluateCNVAlgorithm(sample.Build())
+                .First(r => r.chr == "2" && r.comment == "LOH Region").confidence, 2);
         }
 
         [Fact]
@@ -46,17 +50,24 @@ namespace cnvPartition.Tests
                 Normal(new SampleBuilder { GcWave = 5 }).Build()));
 
             // FracC and FracG say nothing here: the GC content comes from the file alone.
+            Action<SNPRecord2> flat = r => { r.FracC = 0.225f; r.FracG = 0.225f; };
             HostSample sample = new SampleBuilder { GcWave = 5 }
-                .Add("1", 2000, 2, change: r => { r.FracC = 0.225f; r.FracG = 0.225f; }).Build();
+                .Add("1", 1000, 2, change: flat).Add("1", 200, 1, change: flat).Add("1", 800, 2, change: flat).Build();
             string gcFile = Path.GetTempFileName();
             File.WriteAllLines(gcFile, new[] { "Name\tGC" }.Concat(Enumerable.Range(0, 2000)
                 .Select(i => "rs" + (i + 1) + "\t" + SampleBuilder.Gc(i).ToString(System.Globalization.CultureInfo.InvariantCulture))));
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
             try
             {
-                Assert.Empty(Host.Regions(Host.Plugin("GcWaveAdjustLRR", true, "GcWaveAdjustmentWindow", 1000, "GcFile", gcFile), sample));
+                // The file's decimal points read the same where the culture writes a decimal comma.
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+                // Only the loss at 1000-1199 is left, its edges within a probe or two.
+                Assert.Matches("^1:100[0-2]-1(19[89]|20[01])=1$",
+                    Assert.Single(Host.Regions(Host.Plugin("GcWaveAdjustLRR", true, "GcWaveAdjustmentWindow", 1000, "GcFile", gcFile), sample)));
             }
             finally
             {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
                 File.Delete(gcFile);
             }
         }
@@ -116,6 +127,9 @@ namespace cnvPartition.Tests
             Assert.Contains("Total number of probes passed to cnvPartition = 3000", read("cnvPartitionDetailedLog"));
             Assert.Equal(3001, read("cnvPartitionInputLog").Split('\n').Count(line => line.Length > 0));
             Assert.Contains("\n2\t" + SampleBuilder.Position(900) + "\t", read("cnvPartitionLog"));
+            // The last region, 1100-1499, is estimated on all its 400 probes.
+            Assert.Matches("\n2\t" + SampleBuilder.Position(1100) + "\t" + SampleBuilder.Position(1499) + "(\t[^\t]+){5}\t400\t",
+                read("cnvPartitionLog"));
         }
 
         [Fact]
@@ -123,9 +137,12 @@ namespace cnvPartition.Tests
         {
             string config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CNVAlgorithm", "cnvPartition", "cnvPartition.dll.config");
             string original = File.ReadAllText(config);
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
             try
             {
-                File.WriteAllText(config, original.Replace("key=\"ConfidenceThreshold\" value=\"\"", "key=\"ConfidenceThreshold\" value=\"1000\""));
+                // A decimal point reads the same where the culture writes a decimal comma.
+                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+                File.WriteAllText(config, original.Replace("key=\"ConfidenceThreshold\" value=\"\"", "key=\"ConfidenceThreshold\" value=\"999.5\""));
                 Assert.Equal(new[] { "2:900-1099=3" }, Host.Regions(Host.Plugin(), new SampleBuilder().LossAndGain().Build()));
 
                 File.Delete(config);
@@ -134,6 +151,7 @@ namespace cnvPartition.Tests
             }
             finally
             {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
                 File.WriteAllText(config, original);
             }
         }

@@ -49,7 +49,7 @@ namespace cnvPartition.Tests
         }
 
         [Fact]
-        public void PolynomialAndLinearModelsFitTheirPoints()
+        public void PolynomialLinearAndSigmoidModelsFitTheirPoints()
         {
             // As CorrectGCWavePolynomial uses it: the type first, then the points, then the fit.
             AnalyteModel model = new AnalyteModel();
@@ -80,6 +80,34 @@ namespace cnvPartition.Tests
             Assert.Equal(32, line.RFU(10), 3);
             Assert.Equal(10, line.Conc(32), 3);
             Assert.True(line.Norm < 1e-3);
+
+            // SIGMOID3: points on 1 + 2 / (1 + 5 / x); Conc solves the fitted curve for x.
+            AnalyteModel sigmoid3 = new AnalyteModel();
+            for (int x = 1; x <= 20; x++)
+            {
+                sigmoid3.AddPoint(x, 1 + 2f / (1 + 5f / x));
+            }
+            sigmoid3.Type = AnalyteModel.ModelType.SIGMOID3;
+
+            Assert.Equal(5, sigmoid3.Conc(2), 3);
+
+            // SIGMOID4 fits log10(x * 100), 100 bringing the smallest x, added last, to 1 or more.
+            AnalyteModel sigmoid4 = new AnalyteModel();
+            foreach (double x in new[] { 100, 20, 5, 1, 0.5, 0.2, 0.05 })
+            {
+                sigmoid4.AddPoint((float)x, (float)System.Math.Pow(10, 3 / (1 + System.Math.Pow(System.Math.Log10(x * 100) / 2, -4))));
+            }
+            sigmoid4.Type = AnalyteModel.ModelType.SIGMOID4;
+
+            Assert.Equal(1.10687, sigmoid4.RFU(0.05f), 4);
+            Assert.Equal(0.05, sigmoid4.Conc(sigmoid4.RFU(0.05f)), 4);
+        }
+
+        [Fact]
+        public void SinglePrecisionGammaAboveThirtyThree()
+        {
+            // 33! = 8.68331761881189e36, within float range.
+            Assert.Equal(8.6833176e36, gammaf.gamma(34f), 8.6833176e36 * 1e-6);
         }
 
         [Fact]

@@ -55,12 +55,30 @@ namespace cnvPartition.Tests
         [Fact]
         public void ConfidenceThresholdAndMinProbeCountFilterTheRegions()
         {
-            // The loss scores about 700 and the gain about 1200; each spans 199 probe steps.
+            // The loss scores about 700 and the gain about 1200; each has 200 probes.
             Func<HostSample> sample = () => new SampleBuilder().LossAndGain().Build();
 
             Assert.Equal(new[] { "2:900-1099=3" }, Host.Regions(Host.Plugin("ConfidenceThreshold", 1000f), sample()));
-            Assert.Equal(new[] { "1:500-699=1", "2:900-1099=3" }, Host.Regions(Host.Plugin("MinProbeCount", 199), sample()));
-            Assert.Empty(Host.Regions(Host.Plugin("MinProbeCount", 200), sample()));
+            Assert.Equal(new[] { "1:500-699=1", "2:900-1099=3" }, Host.Regions(Host.Plugin("MinProbeCount", 200), sample()));
+            Assert.Empty(Host.Regions(Host.Plugin("MinProbeCount", 201), sample()));
+        }
+
+        [Fact]
+        public void GapBeforeTheLastProbeEndsTheRegionBeforeIt()
+        {
+            // The last probe of the last chromosome lies 5 Mb past the one before it.
+            HostSample sample = new SampleBuilder().Add("1", 1000, 2).Add("2", 800, 2).Add("2", 199, 3)
+                .Add("2", 1, 3, change: r => r._chrPosition += 5000000).Build();
+
+            Assert.Equal(new[] { "2:800-998=3" }, Host.Regions(Host.Plugin(), sample));
+        }
+
+        [Fact]
+        public void SimpleHeterosomyFixKeepsADeletionFromBeingCalledAGain()
+        {
+            HostSample sample = new SampleBuilder().Add("1", 500, 2).Add("1", 100, 0).Add("1", 800, 2).Build();
+
+            Assert.Equal(new[] { "1:500-599=0" }, Host.Regions(Host.Plugin("UseSimpleHeterosomyFix", true), sample));
         }
     }
 }

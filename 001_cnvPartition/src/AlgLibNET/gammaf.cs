@@ -580,8 +580,9 @@ namespace AlgLibNET
         *************************************************************************/
         private static float gammastirf(float x)
         {
-            // Float mirror of the routine above: Math.Exp and Math.Pow run in double, and each
-            // result is narrowed to float before the arithmetic continues.
+            // Float mirror of the routine above: Math.Exp and Math.Pow run in double. Below
+            // 143.01608 the power is divided by e^x before it is narrowed to float, since x^(x-0.5)
+            // alone overflows a float for every x above 33 that gamma hands in.
             float result = 0;
             float y = 0;
             float w = 0;
@@ -603,7 +604,7 @@ namespace AlgLibNET
             }
             else
             {
-                y = (float)(Math.Pow(x, x-0.5F))/y;
+                y = (float)(Math.Pow(x, x-0.5F)/y);
             }
             result = 2.5066283F*y*w;
             return result;

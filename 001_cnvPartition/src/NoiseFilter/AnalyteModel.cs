@@ -221,7 +221,7 @@ namespace NoiseFilter
 
             var min = (float)_minValue.First;
             if (min > x) {
-                _minValue.First = x;
+                _minValue.First = min = x;
             }
             if (min > 0f && min < _scalingValue) {
                 _scalingValue = min;
@@ -695,11 +695,11 @@ namespace NoiseFilter
                     res = 0;
                     //  if y equals min this will return weird result
                 } else {
-                    res = (res - param[2]) * (1 + param[0] / res) / (param[1] - param[2]);
+                    // Solves bottom+(top−bottom)/(1+c/x)=y for x: c·(y−bottom)/(top−y). With c=2,
+                    // top 3, bottom 1 and y=2 this gives 2.
+                    res = param[0] * (res - param[2]) / (param[1] - res);
                 }
-            }
-
-            if (_type == ModelType.SIGMOID4 || _type == ModelType.SIGMOIDLOGLOG) {
+            } else if (_type == ModelType.SIGMOID4 || _type == ModelType.SIGMOIDLOGLOG) {
                 if (param[1] - param[2] == 0) {
                     res = 0;
                     //  if Y equals min this will return a weird result

@@ -11,6 +11,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using System.IO;
 using System.Web.UI;
 using System.Windows.Forms;
@@ -361,10 +362,10 @@ namespace NoiseFilter
                         if (!gcMap.ContainsKey(splitArray[0]))
                         {
                             // The first occurrence of a key wins, and keys already in the passed
-                            // map are kept. A value that does not parse under the current culture
-                            // becomes 0.5.
+                            // map are kept. A value that does not parse as an invariant-culture
+                            // number (decimal point) becomes 0.5.
                             float gcVal = 0;
-                            bool validFloat = float.TryParse(splitArray[1], out gcVal);
+                            bool validFloat = float.TryParse(splitArray[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out gcVal);
                             if (!validFloat)
                                 gcVal = 0.5f;
                             gcMap.Add(splitArray[0], gcVal);
@@ -458,11 +459,13 @@ namespace NoiseFilter
 
                 if (!double.IsNaN(xArray[ctr]) && !double.IsNaN(yArray[ctr]))
                 {
-                    avgX = avgX + xArray[ctr] / arrayLength;
-                    avgY = avgY + yArray[ctr] / (arrayLength);
+                    avgX = avgX + xArray[ctr];
+                    avgY = avgY + yArray[ctr];
                     num_vals++;
                 }
             };
+            avgX = avgX / num_vals;
+            avgY = avgY / num_vals;
 
 
             for (ctr = 0; ctr < arrayLength; ctr++)
@@ -519,7 +522,8 @@ namespace NoiseFilter
                     if (!double.IsNaN(xarray[i]) && !double.IsNaN(yarray[i]))
                     {
                         b[k] = b[k] + f[k](xarray[i]) * yarray[i];
-                        valid_n++;
+                        if (k == 0)
+                            valid_n++;
                     }
                 }
             }
@@ -552,7 +556,7 @@ namespace NoiseFilter
                     if( !double.IsNaN(xarray[i]))
                         val = val + alpha[k] * f[k](xarray[i]);
                 }
-                if( !double.IsNaN(yarray[i]))
+                if( !double.IsNaN(xarray[i]) && !double.IsNaN(yarray[i]))
                     delta = delta + (yarray[i] - val) * (yarray[i] - val);
             }
             sigma = Math.Sqrt(delta / (valid_n - m));

@@ -782,7 +782,7 @@ namespace cnvPartition
                 int[] typearray = new int[dataCount];
                 for (int i = 0; i < dataCount; i++)
                 {
-                    if (break_list.Contains(i))
+                    if (break_list.Contains(i + 1))
                     {
                         typearray[i] = 1;
                     }
@@ -805,7 +805,7 @@ namespace cnvPartition
                     int endPos = 0;
                     if (regionRow == numRegions - 1)
                     {
-                        numData = this.allstops[this.allstops.Length - 1] - break_list[regionRow];
+                        numData = this.allstops[this.allstops.Length - 1] - break_list[regionRow] + 1;
                         endPos = dataPoints[this.allstops[this.allstops.Length - 1] - 1].position;
                     }
                     else
@@ -845,7 +845,7 @@ namespace cnvPartition
                     region.value = estimates_cn[j];
                     region.confidence = estimates_conf[j];
 
-                    int indexCount = this.regionEnds[j] - 1 - (this.regionStarts[j] - 1);
+                    int indexCount = this.regionEnds[j] - 1 - (this.regionStarts[j] - 1) + 1;
 
                     aggregatedRegionLogicalIndices.Add(indexCount);
 
@@ -897,7 +897,7 @@ namespace cnvPartition
                 if (regionList[i].value != 2) { continue; }
 
                 List<DataPoint> dataPointList = new List<DataPoint>();
-                int startCounter = this.regionStarts[i];
+                int startCounter = this.regionStarts[i] - 1;
                 int endCounter = this.regionEnds[i];
 
                 for (int j = startCounter; j < endCounter; j++)
@@ -928,7 +928,7 @@ namespace cnvPartition
             {
                 if (dataPoints[dataPointCount].gtype != "AB" && dataPoints[dataPointCount].gtype != "NC")
                 {
-                    homozygoteCount = 1;
+                    homozygoteCount = 0;
                     j = dataPointCount;
                     heterozygoteFreqSum = 0;
 
@@ -1281,7 +1281,7 @@ namespace cnvPartition
 
             for (int i = 0; i < chrStartList.Count; i++)
             {
-                for (int j = chrStartList[i]; j < chrStopList[i] - 1; j++)
+                for (int j = chrStartList[i]; j < chrStopList[i]; j++)
                 {
                     int gapSize = dataPoints[j].position - dataPoints[j - 1].position;
 

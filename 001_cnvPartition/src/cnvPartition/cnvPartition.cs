@@ -482,9 +482,8 @@ namespace cnvPartition
         }
       }
 
-      // With the fix on, a segment whose mean LRR is below 0 gets a log-likelihood of 0 for CN 3.
-      // Because the log densities here are mostly negative, this can make CN 3 the largest sum. It
-      // only applies in log mode.
+      // With the fix on, a segment whose mean LRR is below 0 gets log(eps_float), the floor that
+      // dcn0 uses, for every CN 3 probe, so CN 3 cannot win there. It only applies in log mode.
       if(_props.UseSimpleHeterosomyFix)
       {
         if(log_it)
@@ -494,7 +493,7 @@ namespace cnvPartition
           {
             for (int i = 0; i < lrr.Length; i++)
             {
-              phi[i] = 0;
+              phi[i] = (float)Math.Log(eps_float);
             }
           }
         }
@@ -783,9 +782,8 @@ namespace cnvPartition
             sd2 = (float)Math.Sqrt((sd2_1 - ((sumV2 * sumV2) / n3)) / (n3 - 1));
 
             float sigmaTTest = 0;
-            // This takes the square root twice, so the result is the fourth root of the pooled
-            // variance.
-            sigmaTTest = (float)Math.Sqrt(Math.Sqrt(((n1 - 1) * (sd * sd) + (n3 - 1) * (sd2 * sd2)) / (n1 + n3 - 2)));
+            // The pooled standard deviation: the square root of the pooled variance.
+            sigmaTTest = (float)Math.Sqrt(((n1 - 1) * (sd * sd) + (n3 - 1) * (sd2 * sd2)) / (n1 + n3 - 2));
             sigma1 = sigmaTTest * (float)Math.Sqrt(1f / n1 + 1f / n3);
             sigma2 = (float)Math.Sqrt(1f / n1 + 1f / n3);
             if (sigma1 < sigma2)
@@ -913,7 +911,7 @@ namespace cnvPartition
             sd2 = (float)Math.Sqrt((sd2_1 - ((sumV2 * sumV2) / n2)) / (n2 - 1));
 
             float sigmaTTest = 0;
-            sigmaTTest = (float)Math.Sqrt(Math.Sqrt(((n1 - 1) * (sd1 * sd1) + (n2 - 1) * (sd2 * sd2)) / (n1 + n2 - 2)));
+            sigmaTTest = (float)Math.Sqrt(((n1 - 1) * (sd1 * sd1) + (n2 - 1) * (sd2 * sd2)) / (n1 + n2 - 2));
             sigma1 = sigmaTTest * (float)Math.Sqrt(1f / n1 + 1f / n2);
             sigma2 = (float)Math.Sqrt(1f / n1 + 1f / n2);
             if (sigma1 < sigma2)
@@ -1443,10 +1441,9 @@ namespace cnvPartition
         int[] cs = new int[numSNPs];
         for (int i = 0; i < numSNPs; i++)
         {
-          // Contains here is tested against a 0-based i while the stored breaks are 1-based.
-          // numRegions is read from the running count of those matches and bounds the loop that
-          // indexes breakStarts.
-          if (breakStarts.Contains(i))
+          // cs[i] marks the 1-based probe i + 1 as a region start. numRegions is read from the
+          // running count of those marks and bounds the loop that indexes breakStarts.
+          if (breakStarts.Contains(i + 1))
           {
             cs[i] = 1;
           }
@@ -1467,9 +1464,8 @@ namespace cnvPartition
 
           if (i == numRegions - 1)
           {
-            // The final region runs to the last stop. Its length is stop - start, which is one
-            // probe short of an inclusive count.
-            numReg = allstops[allstops.Length - 1] - breakStarts[i];
+            // The final region runs to the last stop, inclusive.
+            numReg = allstops[allstops.Length - 1] - breakStarts[i] + 1;
             endSize = dataPoints[allstops[allstops.Length - 1] - 1].position;
           }
           else
@@ -1532,9 +1528,9 @@ namespace cnvPartition
           cnvRegion.value = combinedEstCN[i];
           cnvRegion.confidence = combinedConfidences[i];
 
-          // The length counts probe steps, not probes: a region spanning indices 10..14 gives 4.
-          // MinProbeCount is compared against this value.
-          regionLengths.Add(((regionEnds[i] - 1) - (regionStarts[i] - 1)));
+          // The length counts probes: a region spanning indices 10..14 gives 5. MinProbeCount is
+          // compared against this value.
+          regionLengths.Add(((regionEnds[i] - 1) - (regionStarts[i] - 1)) + 1);
 
           bookmarkList.Add(cnvRegion);
         }
@@ -1611,9 +1607,9 @@ namespace cnvPartition
           List<DataPoint> IPsinRegion = new List<DataPoint>();
 
           // regionStarts and regionEnds are the fields filled by cnvpartition and are indexed by
-          // the same i as regionList. They are 1-based but are used directly as 0-based indices
-          // here, so each region is read one probe later.
-          int startIndex = regionStarts[i];
+          // the same i as regionList. They are 1-based, so the 0-based loop runs from start - 1
+          // up to end - 1.
+          int startIndex = regionStarts[i] - 1;
           int endIndex = regionEnds[i];
           for (int j = startIndex; j < endIndex; j++)
           {
@@ -1645,9 +1641,8 @@ namespace cnvPartition
       {
         if (dataPoints[lohBegin].gtype != "AB" && dataPoints[lohBegin].gtype != "NC")
         {
-          // The count starts at 1 and the first probe is counted again inside the while loop, so
-          // probeCount is one more than the number of called probes.
-          probeCount = 1;
+          // The while loop counts every called probe of the run, the first one included.
+          probeCount = 0;
           lohEnd = lohBegin;
           sumHetFreq = 0;
           while ((lohEnd < dataPoints.Count) && (dataPoints[lohEnd].gtype != "AB"))
@@ -2050,7 +2045,7 @@ namespace cnvPartition
         // Inside the loop, i is read as a 0-based index, so the gap from dataPoints[i-1] to
         // dataPoints[i] is a gap between 1-based probes i and i+1. The gap stop i + 1 is the
         // 1-based probe after the gap, which starts the next block.
-        for (int i = chrStartList[k]; i < chrStopList[k] - 1; i++)
+        for (int i = chrStartList[k]; i < chrStopList[k]; i++)
         {
           int gapSize = dataPoints[i].position - dataPoints[i - 1].position;
           if (gapSize > gapsThreshold)

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Drawing.Design;
 using System.ComponentModel;
 using System.Configuration;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using System.Web;
@@ -263,19 +264,18 @@ namespace cnvPartition
             if (!String.IsNullOrEmpty(appSettings["AveragePloidyAdjustLRR"].Value))
                 averagePloidyAdjustLRR = Boolean.Parse(appSettings["AveragePloidyAdjustLRR"].Value);
 
-            // Single.Parse uses the current culture, so a value like "2.5" may fail or be misread
-            // on systems that use a comma as the decimal separator. The same applies to every
-            // Single.Parse below.
+            // Single.Parse reads the invariant culture, so "2.5" means 2.5 on every system, also
+            // where the decimal separator is a comma. The same applies to every Single.Parse below.
             if (!String.IsNullOrEmpty(appSettings["AveragePloidyAdjustLRRThreshold"].Value))
-                averagePloidyAdjustLRRThreshold = Single.Parse(appSettings["AveragePloidyAdjustLRRThreshold"].Value);
+                averagePloidyAdjustLRRThreshold = Single.Parse(appSettings["AveragePloidyAdjustLRRThreshold"].Value, CultureInfo.InvariantCulture);
             
             // Keys are read in a fixed order, so on a parse failure only the keys above the
             // failing one take effect.
             if (!String.IsNullOrEmpty(appSettings["ConfidenceThreshold"].Value))
-                confidenceThreshold = Single.Parse(appSettings["ConfidenceThreshold"].Value);
+                confidenceThreshold = Single.Parse(appSettings["ConfidenceThreshold"].Value, CultureInfo.InvariantCulture);
 
             if (!String.IsNullOrEmpty(appSettings["GenTrainThreshold"].Value))
-                genTrainThreshold = Single.Parse(appSettings["GenTrainThreshold"].Value);
+                genTrainThreshold = Single.Parse(appSettings["GenTrainThreshold"].Value, CultureInfo.InvariantCulture);
 
             if (!String.IsNullOrEmpty(appSettings["GapSizeThreshold"].Value))
                 gapSizeThreshold = Int32.Parse(appSettings["GapSizeThreshold"].Value);
@@ -302,7 +302,7 @@ namespace cnvPartition
             // PartitioningThreshold and UsePairedSamples have no key here and always start at
             // their field defaults (6 and true).
             if (!String.IsNullOrEmpty(appSettings["ChiSquareThreshold"].Value))
-                chiSquareThreshold = Single.Parse(appSettings["ChiSquareThreshold"].Value);
+                chiSquareThreshold = Single.Parse(appSettings["ChiSquareThreshold"].Value, CultureInfo.InvariantCulture);
 
             if (!String.IsNullOrEmpty(appSettings["UseSimpleHeterosomyFix"].Value))
                 useSimpleHeterosomyFix = Boolean.Parse(appSettings["UseSimpleHeterosomyFix"].Value);
