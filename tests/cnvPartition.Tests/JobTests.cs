@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -55,19 +56,19 @@ namespace cnvPartition.Tests
                 .Add("1", 1000, 2, change: flat).Add("1", 200, 1, change: flat).Add("1", 800, 2, change: flat).Build();
             string gcFile = Path.GetTempFileName();
             File.WriteAllLines(gcFile, new[] { "Name\tGC" }.Concat(Enumerable.Range(0, 2000)
-                .Select(i => "rs" + (i + 1) + "\t" + SampleBuilder.Gc(i).ToString(System.Globalization.CultureInfo.InvariantCulture))));
-            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+                .Select(i => "rs" + (i + 1) + "\t" + SampleBuilder.Gc(i).ToString(CultureInfo.InvariantCulture))));
+            CultureInfo culture = CultureInfo.CurrentCulture;
             try
             {
                 // The file's decimal points read the same where the culture writes a decimal comma.
-                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+                CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
                 // Only the loss at 1000-1199 is left, its edges within a probe or two.
                 Assert.Matches("^1:100[0-2]-1(19[89]|20[01])=1$",
                     Assert.Single(Host.Regions(Host.Plugin("GcWaveAdjustLRR", true, "GcWaveAdjustmentWindow", 1000, "GcFile", gcFile), sample)));
             }
             finally
             {
-                System.Globalization.CultureInfo.CurrentCulture = culture;
+                CultureInfo.CurrentCulture = culture;
                 File.Delete(gcFile);
             }
         }
@@ -137,11 +138,11 @@ namespace cnvPartition.Tests
         {
             string config = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CNVAlgorithm", "cnvPartition", "cnvPartition.dll.config");
             string original = File.ReadAllText(config);
-            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            CultureInfo culture = CultureInfo.CurrentCulture;
             try
             {
                 // A decimal point reads the same where the culture writes a decimal comma.
-                System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+                CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
                 File.WriteAllText(config, original.Replace("key=\"ConfidenceThreshold\" value=\"\"", "key=\"ConfidenceThreshold\" value=\"999.5\""));
                 Assert.Equal(new[] { "2:900-1099=3" }, Host.Regions(Host.Plugin(), new SampleBuilder().LossAndGain().Build()));
 
@@ -151,7 +152,7 @@ namespace cnvPartition.Tests
             }
             finally
             {
-                System.Globalization.CultureInfo.CurrentCulture = culture;
+                CultureInfo.CurrentCulture = culture;
                 File.WriteAllText(config, original);
             }
         }
