@@ -4,7 +4,7 @@
  * applies. Reflection handles large negative arguments, and a Stirling series handles large
  * positive ones. gamma hands arguments above 33 to the private gammastirf, and lngamma calls
  * itself on -x in its reflection branch. The float overloads repeat the double ones step for step,
- * with constants rounded to float and comparisons done after widening to double.
+ * with constants rounded to float.
  */
 using System;
 
@@ -44,9 +44,9 @@ namespace AlgLibNET
             q = Math.Abs(x);
             // Beyond |x| = 33 the recurrence is not used: large positive x goes straight to
             // Stirling, and large negative x is reflected through Stirling at |x|.
-            if( (double)(q)>(double)(33) )
+            if( q>33 )
             {
-                if( (double)(x)<(double)(0) )
+                if( x<0 )
                 {
                     // p is floor(|x|), and an even p means a negative result. For x in (-34, -33),
                     // p = 33 is odd and the result is positive; for x in (-35, -34), p = 34 and
@@ -61,7 +61,7 @@ namespace AlgLibNET
                     // distance to the next integer, so the sine argument stays within half a
                     // period of zero; the Abs below removes any sign this leaves.
                     z = q-p;
-                    if( (double)(z)>(double)(0.5) )
+                    if( z>0.5 )
                     {
                         p = p+1;
                         z = q-p;
@@ -82,18 +82,18 @@ namespace AlgLibNET
             z = 1;
             // Steps down into [2, 3), multiplying z by each new x. For example, 5.5 goes to 4.5,
             // 3.5 and 2.5, with z = 4.5*3.5*2.5 = 39.375.
-            while( (double)(x)>=(double)(3) )
+            while( x>=3 )
             {
                 x = x-1;
                 z = z*x;
             }
             // Negative x is stepped up toward zero while z is divided by each x, so z takes on the
             // alternating sign of gamma between the poles.
-            while( (double)(x)<(double)(0) )
+            while( x<0 )
             {
                 // Within 1e-9 below zero, the small-argument form z/((1 + c x) x) is returned
                 // instead of another step.
-                if( (double)(x)>-(1.0E-9) )
+                if( x>-1.0E-9 )
                 {
                     result = z/((1+0.5772156649015329*x)*x);
                     return result;
@@ -103,9 +103,9 @@ namespace AlgLibNET
             }
             // Values in [0, 2) are stepped up to 2 the same way, and the same small-argument form
             // serves any x under 1e-9.
-            while( (double)(x)<(double)(2) )
+            while( x<2 )
             {
-                if( (double)(x)<(double)(1.0E-9) )
+                if( x<1.0E-9 )
                 {
                     result = z/((1+0.5772156649015329*x)*x);
                     return result;
@@ -115,7 +115,7 @@ namespace AlgLibNET
             }
             // Gamma(2) is 1, so an exact 2 returns the product alone. For example, x = 4 gives z =
             // 3*2 = 6.
-            if( (double)(x)==(double)(2) )
+            if( x==2 )
             {
                 result = z;
                 return result;
@@ -123,14 +123,14 @@ namespace AlgLibNET
             // x becomes the offset in [0, 1), and the ratio pp/qq approximates Gamma(2 + x). For
             // 5.5 the offset 0.5 gives about 1.3293, so the result is 39.375*1.3293 = 52.34.
             x = x-2;
-            pp = (double)(1.60119522476751861407E-4);
+            pp = 1.60119522476751861407E-4;
             pp = 0.001191351470065864+x*pp;
             pp = 0.0104213797561761576995+x*pp;
             pp = 0.0476367800457137231464+x*pp;
             pp = 0.207448227648435975156+x*pp;
             pp = 0.494214826801497100753+x*pp;
             pp = 1+x*pp;
-            qq = (double)(-2.31581873324120129819E-5);
+            qq = -2.31581873324120129819E-5;
             qq = 0.000539605580493303397842+x*qq;
             qq = -0.00445641913851797240494+x*qq;
             qq = 0.0118139785222060435552+x*qq;
@@ -138,7 +138,7 @@ namespace AlgLibNET
             qq = -0.234591795718243348568+x*qq;
             qq = 0.0714304917030273074085+x*qq;
             qq = 1+x*qq;
-            result = (double)(z*pp/qq);
+            result = z*pp/qq;
             return result;
         }
 
@@ -161,10 +161,10 @@ namespace AlgLibNET
             float sgngam = 0;
 
             sgngam = 1;
-            q = (float)(Math.Abs(x));
-            if( (double)(q)>(double)(33) )
+            q = Math.Abs(x);
+            if( q>33 )
             {
-                if( (double)(x)<(double)(0) )
+                if( x<0 )
                 {
                     p = (int)(Math.Floor(q));
                     i = (int)(Math.Round(p));
@@ -173,7 +173,7 @@ namespace AlgLibNET
                         sgngam = -1;
                     }
                     z = q-p;
-                    if( (double)(z)>(double)(0.5) )
+                    if( z>0.5 )
                     {
                         p = p+1;
                         z = q-p;
@@ -181,7 +181,7 @@ namespace AlgLibNET
                     // Math.Sin works in double, and its result is narrowed to float before the
                     // multiply.
                     z = q*(float)(Math.Sin(Math.PI*z));
-                    z = (float)(Math.Abs(z));
+                    z = Math.Abs(z);
                     // 3.1415927F is Math.PI rounded to float, matching the double overload.
                     z = 3.1415927F/(z*gammastirf(q));
                 }
@@ -193,14 +193,14 @@ namespace AlgLibNET
                 return result;
             }
             z = 1;
-            while( (double)(x)>=(double)(3) )
+            while( x>=3 )
             {
                 x = x-1;
                 z = z*x;
             }
-            while( (double)(x)<(double)(0) )
+            while( x<0 )
             {
-                if( (double)(x)>-(1.0E-9) )
+                if( x>-1.0E-9 )
                 {
                     result = z/((1+0.5772157F*x)*x);
                     return result;
@@ -208,9 +208,9 @@ namespace AlgLibNET
                 z = z/x;
                 x = x+1;
             }
-            while( (double)(x)<(double)(2) )
+            while( x<2 )
             {
-                if( (double)(x)<(double)(1.0E-9) )
+                if( x<1.0E-9 )
                 {
                     result = z/((1+0.5772157F*x)*x);
                     return result;
@@ -218,7 +218,7 @@ namespace AlgLibNET
                 z = z/x;
                 x = x+1;
             }
-            if( (double)(x)==(double)(2) )
+            if( x==2 )
             {
                 result = z;
                 return result;
@@ -292,7 +292,7 @@ namespace AlgLibNET
             // Below -34, applies reflection in log form: ln|Gamma(x)| = lnpi - ln(q sin(pi z)) -
             // ln Gamma(q), with q = -x. The recursive call gets q above 34 and so lands in the
             // Stirling branch; its sign output goes to the unused tmp.
-            if( (double)(x)<(double)(-34) )
+            if( x<-34 )
             {
                 q = -x;
                 w = lngamma(q, ref tmp);
@@ -310,7 +310,7 @@ namespace AlgLibNET
                 z = q-p;
                 // The folded distance is taken as p - q, so z stays in [0, 0.5] and the sine stays
                 // non-negative for the logarithm.
-                if( (double)(z)>(double)(0.5) )
+                if( z>0.5 )
                 {
                     p = p+1;
                     z = p-q;
@@ -321,14 +321,14 @@ namespace AlgLibNET
             }
             // Below 13, p counts the shift and z holds the product of factors. The log of that
             // product is then added to a rational approximation at the shifted point.
-            if( (double)(x)<(double)(13) )
+            if( x<13 )
             {
                 z = 1;
                 p = 0;
                 u = x;
                 // Example x = 4.5: p goes to -1 then -2, u to 3.5 then 2.5, and z to 3.5*2.5 =
                 // 8.75.
-                while( (double)(u)>=(double)(3) )
+                while( u>=3 )
                 {
                     p = p-1;
                     u = x+p;
@@ -336,14 +336,14 @@ namespace AlgLibNET
                 }
                 // Each division by a negative u flips the sign of z, which is how sgngam learns
                 // the sign of gamma for negative x.
-                while( (double)(u)<(double)(2) )
+                while( u<2 )
                 {
                     z = z/u;
                     p = p+1;
                     u = x+p;
                 }
                 // The sign moves into sgngam so that Math.Log receives a positive z.
-                if( (double)(z)<(double)(0) )
+                if( z<0 )
                 {
                     sgngam = -1;
                     z = -z;
@@ -353,7 +353,7 @@ namespace AlgLibNET
                     sgngam = 1;
                 }
                 // ln Gamma(2) = 0, so only the log of the product remains.
-                if( (double)(u)==(double)(2) )
+                if( u==2 )
                 {
                     result = Math.Log(z);
                     return result;
@@ -362,7 +362,7 @@ namespace AlgLibNET
                 // so the result is ln 8.75 + 0.2847 = 2.454, the log of Gamma(4.5) = 11.63.
                 p = p-2;
                 x = x+p;
-                b = (double)(-1378.25152569120859100);
+                b = -1378.25152569120859100;
                 b = -38801.6315134637840924+x*b;
                 b = -331612.992738871184744+x*b;
                 b = -1162370.97492762307383+x*b;
@@ -384,7 +384,7 @@ namespace AlgLibNET
             q = (x-0.5)*Math.Log(x)-x+logsqrt2pi;
             // Above 1e8 the correction, about 1/(12x), is far below the rounding step of q and is
             // left out.
-            if( (double)(x)>(double)(100000000) )
+            if( x>100000000 )
             {
                 result = q;
                 return result;
@@ -392,13 +392,13 @@ namespace AlgLibNET
             p = 1/(x*x);
             // From 1000 up, three terms of the series in p = 1/x^2 are used; below that, a
             // five-coefficient polynomial in p is used.
-            if( (double)(x)>=(double)(1000.0) )
+            if( x>=1000.0 )
             {
                 q = q+((7.9365079365079365079365*0.0001*p-2.7777777777777777777778*0.001)*p+0.0833333333333333333333)/x;
             }
             else
             {
-                a = (double)(8.11614167470508450300*0.0001);
+                a = 8.11614167470508450300*0.0001;
                 a = -5.95061904284301438324*0.0001+p*a;
                 a = 7.93650340457716943945*0.0001+p*a;
                 a = -0.002777777777300996972+p*a;
@@ -435,7 +435,7 @@ namespace AlgLibNET
             logsqrt2pi = 0.9189385332046728F;
             // lnpi and logsqrt2pi hold the double constants rounded to float.
             lnpi = 1.1447299f;
-            if( (double)(x)<(double)(-34) )
+            if( x<-34 )
             {
                 q = -x;
                 w = lngamma(q, ref tmp);
@@ -450,7 +450,7 @@ namespace AlgLibNET
                     sgngam = 1;
                 }
                 z = q-p;
-                if( (double)(z)>(double)(0.5) )
+                if( z>0.5 )
                 {
                     p = p+1;
                     z = p-q;
@@ -459,24 +459,24 @@ namespace AlgLibNET
                 result = lnpi-(float)(Math.Log(z))-w;
                 return result;
             }
-            if( (double)(x)<(double)(13) )
+            if( x<13 )
             {
                 z = 1;
                 p = 0;
                 u = x;
-                while( (double)(u)>=(double)(3) )
+                while( u>=3 )
                 {
                     p = p-1;
                     u = x+p;
                     z = z*u;
                 }
-                while( (double)(u)<(double)(2) )
+                while( u<2 )
                 {
                     z = z/u;
                     p = p+1;
                     u = x+p;
                 }
-                if( (double)(z)<(double)(0) )
+                if( z<0 )
                 {
                     sgngam = -1;
                     z = -z;
@@ -485,7 +485,7 @@ namespace AlgLibNET
                 {
                     sgngam = 1;
                 }
-                if( (double)(u)==(double)(2) )
+                if( u==2 )
                 {
                     result = (float)(Math.Log(z));
                     return result;
@@ -510,13 +510,13 @@ namespace AlgLibNET
                 return result;
             }
             q = (x-0.5F)*(float)(Math.Log(x))-x+logsqrt2pi;
-            if( (double)(x)>(double)(100000000) )
+            if( x>100000000 )
             {
                 result = q;
                 return result;
             }
             p = 1/(x*x);
-            if( (double)(x)>=(double)(1000.0) )
+            if( x>=1000.0 )
             {
                 q = q+((7.9365075e-4F*p-2.7777778e-3F)*p+0.0833333333333333333333F)/x;
             }
@@ -561,7 +561,7 @@ namespace AlgLibNET
             // Above 143.01608, x^(x-0.5) on its own would overflow a double before the division by
             // e^x. The power is therefore split into two halves, v = x^(x/2 - 1/4), and the value
             // is built as v * (v / e^x).
-            if( (double)(x)>(double)(143.01608) )
+            if( x>143.01608 )
             {
                 v = Math.Pow(x, 0.5*x-0.25);
                 y = v*(v/y);
@@ -597,7 +597,7 @@ namespace AlgLibNET
             stir = 0.0833333360f+w*stir;
             w = 1+w*stir;
             y = (float)(Math.Exp(x));
-            if( (double)(x)>(double)(143.01608) )
+            if( x>143.01608 )
             {
                 v = (float)(Math.Pow(x, 0.5F*x-0.25F));
                 y = v*(v/y);

@@ -65,7 +65,7 @@ namespace AlgLibNET
                 result = 0.5;
                 return result;
             }
-            if( (double)(t)<(double)(-2) )
+            if( t<-2 )
             {
                 // Uses the documented beta relation with z = k/(k+t^2); for example, k = 3 and t =
                 // -3 give z = 0.25.
@@ -78,7 +78,7 @@ namespace AlgLibNET
             //
             // compute integral from minus infinity to t
             //
-            if( (double)(t)<(double)(0) )
+            if( t<0 )
             {
                 x = -t;
             }
@@ -103,7 +103,7 @@ namespace AlgLibNET
                     // Each pass multiplies the term by (j-1)/(j z). The loop stops once j passes
                     // k-2, which completes the sum, or once a term falls below 5e-16 of the
                     // running sum.
-                    while( j<=k-2 && (double)(tz/f)>(double)(5.0E-16) )
+                    while( j<=k-2 && tz/f>5.0E-16 )
                     {
                         tz = tz*((j-1)/(z*j));
                         f = f+tz;
@@ -120,7 +120,7 @@ namespace AlgLibNET
                 f = 1;
                 tz = 1;
                 j = 2;
-                while( j<=k-2 && (double)(tz/f)>(double)(5.0E-16) )
+                while( j<=k-2 && tz/f>5.0E-16 )
                 {
                     tz = tz*((j-1)/(z*j));
                     f = f+tz;
@@ -128,7 +128,7 @@ namespace AlgLibNET
                 }
                 p = f*x/Math.Sqrt(z*rk);
             }
-            if( (double)(t)<(double)(0) )
+            if( t<0 )
             {
                 p = -p;
             }
@@ -165,10 +165,10 @@ namespace AlgLibNET
             rk = k;
             // For p strictly between 0.25 and 0.75, inverts the beta function at |1-2p| with
             // parameters 0.5 and k/2, then recovers t from t^2 = k z/(1-z).
-            if( (double)(p)>(double)(0.25) && (double)(p)<(double)(0.75) )
+            if( p>0.25 && p<0.75 )
             {
                 // Exactly 0.5 is the median and returns 0 directly.
-                if( (double)(p)==(double)(0.5) )
+                if( p==0.5 )
                 {
                     result = 0;
                     return result;
@@ -177,7 +177,7 @@ namespace AlgLibNET
                 z = ibetaf.invincompletebeta(0.5, 0.5*rk, Math.Abs(z));
                 t = Math.Sqrt(rk*z/(1-z));
                 // Below the median t is negative.
-                if( (double)(p)<(double)(0.5) )
+                if( p<0.5 )
                 {
                     t = -t;
                 }
@@ -190,7 +190,7 @@ namespace AlgLibNET
                 // above it) and p becomes min(p, 1-p). For example, p = 0.9 becomes 0.1 with rflg
                 // = 1.
                 rflg = -1;
-                if( (double)(p)>=(double)(0.5) )
+                if( p>=0.5 )
                 {
                     p = 1-p;
                     rflg = 1;
@@ -198,7 +198,7 @@ namespace AlgLibNET
                 z = ibetaf.invincompletebeta(0.5*rk, 0.5, 2*p);
                 // When z is so small that k/z would exceed 1e300, returns a signed 1e300 instead
                 // of taking the root.
-                if( (double)(1.0E300*z)<(double)(rk) )
+                if( 1.0E300*z<rk )
                 {
                     result = rflg*1.0E300;
                     return result;
