@@ -43,7 +43,7 @@ namespace cnvPartition
     Dictionary<string, float> gcMap = new Dictionary<string,float>();
 
     private static double INV_SQRT_2PI_double = 0.3989422804014327;
-    private static double LOG_INV_SQRT_2PI_double = 0.9189385332046728;
+    private static double LOG_SQRT_2PI_double = 0.9189385332046728;
 
     public cnvPartition()
     {
@@ -488,8 +488,8 @@ namespace cnvPartition
       {
         if(log_it)
         {
-          float med = mean(lrr);
-          if(med < 0)
+          float meanLrr = mean(lrr);
+          if(meanLrr < 0)
           {
             for (int i = 0; i < lrr.Length; i++)
             {
@@ -706,21 +706,21 @@ namespace cnvPartition
       if (p2.Length > p3.Length)
       {
         numSplits = p2.Length;
-        int mean = p3[0];
+        int first = p3[0];
         p3 = new int[numSplits];
         for (int i = 0; i < numSplits; i++)
         {
-          p3[i] = mean;
+          p3[i] = first;
         }
       }
       else if (p3.Length > p2.Length)
       {
         numSplits = p3.Length;
-        int mean = p2[0];
+        int first = p2[0];
         p2 = new int[numSplits];
         for (int i = 0; i < numSplits; i++)
         {
-          p2[i] = mean;
+          p2[i] = first;
         }
       }
       else
@@ -812,21 +812,21 @@ namespace cnvPartition
       if (p2.Length > p3.Length)
       {
         numSplits = p2.Length;
-        int mean = p3[0];
+        int first = p3[0];
         p3 = new int[numSplits];
         for (int i = 0; i < numSplits; i++)
         {
-          p3[i] = mean;
+          p3[i] = first;
         }
       }
       else if (p3.Length > p2.Length)
       {
         numSplits = p3.Length;
-        int mean = p2[0];
+        int first = p2[0];
         p2 = new int[numSplits];
         for (int i = 0; i < numSplits; i++)
         {
-          p2[i] = mean;
+          p2[i] = first;
         }
       }
       else
@@ -1084,8 +1084,8 @@ namespace cnvPartition
       int left = 0;
       int right = 0;
 
-      int maxIterations = System.Math.Min(numPos - 2, 33);
-      for (int i = 4; i < maxIterations; i *= 2)
+      int maxWidth = System.Math.Min(numPos - 2, 33);
+      for (int i = 4; i < maxWidth; i *= 2)
       {
         pick_most_different_segment(p1, p2, i, out left, out right, out temp_best_z);
         if (temp_best_z > best_z)
@@ -1182,44 +1182,44 @@ namespace cnvPartition
       if (best_z < _props.PartitioningThreshold) return null;
       // The left flank is clamped to at least p1, so a segment starting at p1 still yields a
       // one-element flank rather than a negative length.
-      int right = Math.Max(p1, best_left - 1);
-      float[] cn0 = new float[right - p1 + 1];
-      for (int i = 0; i < (right - p1 + 1); i++)
+      int leftEnd = Math.Max(p1, best_left - 1);
+      float[] leftCN = new float[leftEnd - p1 + 1];
+      for (int i = 0; i < (leftEnd - p1 + 1); i++)
       {
         // CN is 0-based while p1, p2, best_left and best_right are 1-based, hence the "- 1" on
         // every read. Example: p1 = 1 reads CN[0].
-        cn0[i] = CN[i + p1 - 1];
+        leftCN[i] = CN[i + p1 - 1];
       }
-      float[] cn1 = new float[best_right - best_left + 1];
+      float[] segmentCN = new float[best_right - best_left + 1];
       for (int i = 0; i < (best_right - best_left + 1); i++)
       {
-        cn1[i] = CN[i + best_left - 1];
+        segmentCN[i] = CN[i + best_left - 1];
       }
-      int left = Math.Min(best_right + 1, p2);
-      float[] cn2 = new float[p2 - left + 1];
-      for (int i = 0; i < (p2 - left + 1); i++)
+      int rightStart = Math.Min(best_right + 1, p2);
+      float[] rightCN = new float[p2 - rightStart + 1];
+      for (int i = 0; i < (p2 - rightStart + 1); i++)
       {
-        cn2[i] = CN[i + left - 1];
+        rightCN[i] = CN[i + rightStart - 1];
       }
 
-      int lenCn0 = cn0.Length;
-      int lenCn1 = cn1.Length;
-      int lenCn2 = cn2.Length;
+      int leftLength = leftCN.Length;
+      int segmentLength = segmentCN.Length;
+      int rightLength = rightCN.Length;
       float t_test_p1 = 0;
       float t_test_p2 = 0;
       // The left comparison needs more than 3 values on each side, but the right one needs only
       // more than 1. Whenever a side is too short, the value 1 keeps it from counting as a split.
-      if (lenCn0 > 3 && lenCn1 > 3)
+      if (leftLength > 3 && segmentLength > 3)
       {
-        t_test_p1 = t_test(cn0, cn1);
+        t_test_p1 = t_test(leftCN, segmentCN);
       }
       else
       {
         t_test_p1 = 1;
       }
-      if (lenCn1 > 1 && lenCn2 > 1)
+      if (segmentLength > 1 && rightLength > 1)
       {
-        t_test_p2 = t_test(cn1, cn2);
+        t_test_p2 = t_test(segmentCN, rightCN);
       }
       else
       {
@@ -1459,19 +1459,19 @@ namespace cnvPartition
         {
           int numReg = 0;
           string chromosome = dataPoints[breakStarts[i] - 1].chr;
-          int chrStart = dataPoints[breakStarts[i] - 1].position;
-          int endSize = 0;
+          int startPos = dataPoints[breakStarts[i] - 1].position;
+          int endPos = 0;
 
           if (i == numRegions - 1)
           {
             // The final region runs to the last stop, inclusive.
             numReg = allstops[allstops.Length - 1] - breakStarts[i] + 1;
-            endSize = dataPoints[allstops[allstops.Length - 1] - 1].position;
+            endPos = dataPoints[allstops[allstops.Length - 1] - 1].position;
           }
           else
           {
             numReg = breakStarts[i + 1] - breakStarts[i];
-            endSize = dataPoints[breakStarts[i + 1] - 2].position;
+            endPos = dataPoints[breakStarts[i + 1] - 2].position;
           }
 
           float[] subLRR = new float[numReg];
@@ -1488,8 +1488,8 @@ namespace cnvPartition
                             out estimates_cn[i],
                             out estimates_conf[i],
                             chromosome,
-                            chrStart,
-                            endSize);
+                            startPos,
+                            endPos);
           }
           else
           {
@@ -1500,8 +1500,8 @@ namespace cnvPartition
                             out estimates_cn[i],
                             out estimates_conf[i],
                             chromosome,
-                            chrStart,
-                            endSize);
+                            startPos,
+                            endPos);
           }
         }
 
@@ -1604,7 +1604,7 @@ namespace cnvPartition
         }
         if((currRegion.value == 2 && _props.CopyNeutralLOHOnly) || !_props.CopyNeutralLOHOnly)
         {
-          List<DataPoint> IPsinRegion = new List<DataPoint>();
+          List<DataPoint> probesInRegion = new List<DataPoint>();
 
           // regionStarts and regionEnds are the fields filled by cnvpartition and are indexed by
           // the same i as regionList. They are 1-based, so the 0-based loop runs from start - 1
@@ -1613,10 +1613,10 @@ namespace cnvPartition
           int endIndex = regionEnds[i];
           for (int j = startIndex; j < endIndex; j++)
           {
-            IPsinRegion.Add(dataPoints[j]);
+            probesInRegion.Add(dataPoints[j]);
           }
           float cn = currRegion.value;
-          allHomozygosityList.AddRange(ExtractHomozygosityRegion(IPsinRegion, cn));
+          allHomozygosityList.AddRange(ExtractHomozygosityRegion(probesInRegion, cn));
         }
       }
       return allHomozygosityList;
@@ -1782,11 +1782,11 @@ namespace cnvPartition
     }
 
     /// <summary>
-    /// LOG_INV_SQRT_2PI_double holds +log(sqrt(2π)). That is why the whole expression is negated.
+    /// LOG_SQRT_2PI_double is log(sqrt(2π)), so the whole expression is negated.
     /// </summary>
     private double log_dnorm(double x, double sd)
     {
-      return -(LOG_INV_SQRT_2PI_double + ((x * x) / 2) + Math.Log(sd));
+      return -(LOG_SQRT_2PI_double + ((x * x) / 2) + Math.Log(sd));
     }
 
     private double log_dnorm(double x, double mean, double sd)
@@ -2122,28 +2122,23 @@ namespace cnvPartition
 
     private double t_test(double[] x, double[] y)
     {
-      double result = 0;
-      double tVal = 0;
-      double p = 0;
-      double p1 = 0;
-      studentttests.unequalvariancettest(ref x, x.Length, ref y, y.Length, ref tVal, ref p, ref p1);
-      result = tVal;
-      return result;
+      double bothTails = 0;
+      double leftTail = 0;
+      double rightTail = 0;
+      studentttests.unequalvariancettest(ref x, x.Length, ref y, y.Length, ref bothTails, ref leftTail, ref rightTail);
+      return bothTails;
     }
 
     /// <summary>
-    /// Returns the two-tailed p-value of the Welch test. The one-tailed p-values p and p1 are
-    /// discarded.
+    /// Returns the two-tailed p-value of the Welch test. The one-tailed p-values are discarded.
     /// </summary>
     private float t_test(float[] x, float[] y)
     {
-      float result = 0;
-      float tVal = 0;
-      float p = 0;
-      float p1 = 0;
-      studentttests.unequalvariancettest(ref x, x.Length, ref y, y.Length, ref tVal, ref p, ref p1);
-      result = tVal;
-      return result;
+      float bothTails = 0;
+      float leftTail = 0;
+      float rightTail = 0;
+      studentttests.unequalvariancettest(ref x, x.Length, ref y, y.Length, ref bothTails, ref leftTail, ref rightTail);
+      return bothTails;
     }
 
 
@@ -2227,10 +2222,10 @@ namespace cnvPartition
       // The loop starts with newSum = 2 and oldSum = 0, so at least one iteration always runs. It
       // stops once ploidy changes by 0.01 or less, and there is no iteration cap.
       float newSum = 2;
-      int maxIterations = 0;
+      int iterations = 0;
       while ((Math.Abs(oldSum - newSum) > tolerance))
       {
-        maxIterations++;
+        iterations++;
         for (int j = 0; j < numCN; j++)
         {
           for (int i = 0; i < numProbes; i++)
@@ -2255,7 +2250,7 @@ namespace cnvPartition
         for (int j = 0; j < numCN; j++)
         {
           float sum1 = 0;
-          int[] numCnSD = new int[numCN];
+          int[] probesInCN = new int[numCN];
           List<float> listForCN = new List<float>();
           for (int i = 0; i < numProbes; i++)
           {
@@ -2263,11 +2258,11 @@ namespace cnvPartition
             {
               listForCN.Add(filteredBafList[i]);
               sum1 += filteredBafList[i];
-              numCnSD[j]++;
+              probesInCN[j]++;
             }
           }
-          probCN[j] = (float)numCnSD[j] / numProbes;
-          float cnMean = sum1 / numCnSD[j];
+          probCN[j] = (float)probesInCN[j] / numProbes;
+          float cnMean = sum1 / probesInCN[j];
           float cnSd = stdDev(listForCN, cnMean);
           cnSD[j] = cnSd;
         }
