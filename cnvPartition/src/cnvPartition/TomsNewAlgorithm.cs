@@ -9,8 +9,8 @@ namespace cnvPartition
 {
     class TomsNewAlgorithm : CNVAlgorithm
     {
-        private static float INV_SQRT_2PI = (float)0.3989422804014327, LOG_INV_SQRT_2PI = (float)0.9189385332046728;
-        private static double INV_SQRT_2PI_double = 0.3989422804014327, LOG_INV_SQRT_2PI_double = 0.9189385332046728;
+        private static float INV_SQRT_2PI = (float)0.3989422804014327, LOG_SQRT_2PI = (float)0.9189385332046728;
+        private static double INV_SQRT_2PI_double = 0.3989422804014327, LOG_SQRT_2PI_double = 0.9189385332046728;
 
         private double eps = Math.Pow(10, -200);
         private float eps_float = (float)Math.Pow(10, -45);
@@ -140,7 +140,7 @@ namespace cnvPartition
 
         private float[] dcn0(float[] lrr, float[] baf, bool log_it)
         {
-            float lrrDev = -5;
+            float lrrMean = -5;
             float lrrSD = 2.0f;
 
             float[] finalLik = new float[lrr.Length];
@@ -162,11 +162,11 @@ namespace cnvPartition
                 {
                     if (log_it)
                     {
-                        finalLik[i] = (float)(log_dnorm(lrr[i], lrrDev, lrrSD) + eps_float);
+                        finalLik[i] = (float)(log_dnorm(lrr[i], lrrMean, lrrSD) + eps_float);
                     }
                     else
                     {
-                        finalLik[i] = (float)(dnorm(lrr[i], lrrDev, lrrSD) + eps_float);
+                        finalLik[i] = (float)(dnorm(lrr[i], lrrMean, lrrSD) + eps_float);
                     }
                 }
             }
@@ -226,7 +226,7 @@ namespace cnvPartition
         {
             float lrrMean = 0.0f;
             float bafSD = 0.03F;
-            float bafDev = 0.5f;
+            float bafMean = 0.5f;
 
             float h1 = (float)((1 - het_freq) / 2.0);
             float h2 = het_freq;
@@ -236,7 +236,7 @@ namespace cnvPartition
 
             for (int i = 0; i < lrr.Length; i++)
             {
-                float dens1 = (float)(h1 * dnorm(baf[i], 0, bafSD) * 2 + h2 * dnorm(baf[i], bafDev, bafSD) + h3 * dnorm(baf[i], 1, bafSD) * 2 + eps_float);
+                float dens1 = (float)(h1 * dnorm(baf[i], 0, bafSD) * 2 + h2 * dnorm(baf[i], bafMean, bafSD) + h3 * dnorm(baf[i], 1, bafSD) * 2 + eps_float);
                 float dens2 = (float)(dnorm(lrr[i], lrrMean, lrdev) + eps_float);
 
                 if (float.IsNaN(dens1)) 
@@ -773,7 +773,7 @@ namespace cnvPartition
             CN = null;
             S = null;
 
-            List<int> aggregatedRegionLogicalIndices = new List<int>();
+            List<int> regionLengths = new List<int>();
             if (break_list.Count != 0)
             {
                 break_list.AddRange(this.allstarts);
@@ -847,7 +847,7 @@ namespace cnvPartition
 
                     int indexCount = this.regionEnds[j] - 1 - (this.regionStarts[j] - 1) + 1;
 
-                    aggregatedRegionLogicalIndices.Add(indexCount);
+                    regionLengths.Add(indexCount);
 
                     regionList.Add(region);
                 }
@@ -874,7 +874,7 @@ namespace cnvPartition
                     { continue; }
 
 
-                float probeCount = aggregatedRegionLogicalIndices[index];
+                float probeCount = regionLengths[index];
                 if (probeCount < _props.MinProbeCount) { continue; }
                 regionList2.Add(regionList[index]);
             }
@@ -1059,7 +1059,7 @@ namespace cnvPartition
 
         private double log_dnorm(double x, double sd) //no mean version
         {
-            return -(LOG_INV_SQRT_2PI_double + x * x / 2.0 + Math.Log(sd));
+            return -(LOG_SQRT_2PI_double + x * x / 2.0 + Math.Log(sd));
         }
 
         private double log_dnorm(double x, double mean, double sd)
@@ -1352,27 +1352,23 @@ namespace cnvPartition
 
         private double t_test(double[] x, double[] y)
         {
-            double res = 0;
-            double b = 0, bststp = 0, debugt = 0;
+            double bothTails = 0, leftTail = 0, rightTail = 0;
 
-            studentttests.unequalvariancettest(ref x, x.Length, ref y, y.Length, ref b, ref bststp, ref debugt);
-
+            studentttests.unequalvariancettest(ref x, x.Length, ref y, y.Length, ref bothTails, ref leftTail, ref rightTail);
 
 
-            //considered using bststp, but it always come out 0.5 (which is useless for us)
-            res = b;
-            return res;
+
+            //considered using leftTail, but it always come out 0.5 (which is useless for us)
+            return bothTails;
         }
 
         private float t_test(float[] x, float[] y)
         {
-            float res = 0;
-            float b = 0, bststp = 0, debugt = 0;
+            float bothTails = 0, leftTail = 0, rightTail = 0;
 
-            studentttests.unequalvariancettest(ref x, x.Length, ref y, y.Length, ref b, ref bststp, ref debugt);
+            studentttests.unequalvariancettest(ref x, x.Length, ref y, y.Length, ref bothTails, ref leftTail, ref rightTail);
 
-            res = b;
-            return res;
+            return bothTails;
         }
 
         private float ComputeLogRStdDev(List<DataPoint> dataPoints)
