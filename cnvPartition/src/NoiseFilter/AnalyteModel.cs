@@ -27,7 +27,7 @@ namespace NoiseFilter
         /// Equals the lowest finite float. It is the starting maximum, so the first stored point
         /// replaces it.
         /// </summary>
-        private const float smallestLog = -3.4028234E+38f;
+        private const float smallestLog = float.MinValue;
         private const float minPowerLCL = 0.9f;
         private const float maxPowerUCL = 1.1f;
         private bool _invertXAxis;
@@ -443,9 +443,9 @@ namespace NoiseFilter
                     // In log space the guesses are logs of the raw bounds. A negative minimum
                     // signal has no log, so the bottom starts at 0.
                     _fitParameters[0] = Math.Log10((maxX + minX) / 2d);
-                    _fitParameters[1] = Math.Log10((float)maxY);
+                    _fitParameters[1] = Math.Log10(maxY);
                     if (minY >= 0) {
-                        _fitParameters[2] = Math.Log10((float)minY);
+                        _fitParameters[2] = Math.Log10(minY);
                     } else {
                         _fitParameters[2] = 0;
                     }
@@ -474,7 +474,7 @@ namespace NoiseFilter
             } else if (_type == ModelType.LOGLOGLINEAR) {
                 // The test fails only for NaN. Once Type has been set, the remembered log-log
                 // values seed this fit; otherwise both start at 1.
-                if (_aParamLogLogFit == _aParamLogLogFit) {
+                if (!float.IsNaN(_aParamLogLogFit)) {
                     //'nan
                     //' helps with data analyzer
                     _fitParameters[0] = _aParamLogLogFit;

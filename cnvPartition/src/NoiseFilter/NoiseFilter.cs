@@ -226,9 +226,8 @@ namespace NoiseFilter
             float maxGC = float.MinValue;
             foreach (float gc in gcVals)
             {
-                float gcVal = (float)gc;
-                minGC = Math.Min(minGC, gcVal);
-                maxGC = Math.Max(maxGC, gcVal);
+                minGC = Math.Min(minGC, gc);
+                maxGC = Math.Max(maxGC, gc);
             }
 
             int binCount = gcBins;  //number of GC bins; avg LRR is computed within each bin
@@ -273,8 +272,8 @@ namespace NoiseFilter
                 // count.
                 if (startGCInBin[ctr] >= 0.25f && startGCInBin[ctr] < 0.65f && numberOfPointsInBin[ctr] >= 50)
                 {
-                    float avgRFU = sumLRRvalsInBin[ctr] / numberOfPointsInBin[ctr];
-                    model.AddPoint(startGCInBin[ctr], avgRFU);
+                    float avgLRR = sumLRRvalsInBin[ctr] / numberOfPointsInBin[ctr];
+                    model.AddPoint(startGCInBin[ctr], avgLRR);
                 }
             }
 
@@ -406,9 +405,6 @@ namespace NoiseFilter
         public void ComputeLinearRegression(List<float> currentGCList, List<float> currentLrrList,
                                               out double intercept, out double slope)
         {
-            NoiseFilterLib nLib = new NoiseFilterLib();
-
-
             // The order fixes the meaning: results[0] multiplies f0, which is 1, and results[1]
             // multiplies f1, which is x.
             NoiseFilterLib.ModelFunction[] modelFunctions = new ModelFunction[2];
@@ -420,11 +416,11 @@ namespace NoiseFilter
 
             for (int ctr = 0; ctr < xValues.Length; ctr++)
             {
-                xValues[ctr] = (float)currentGCList[ctr];
-                yValues[ctr] = (float)currentLrrList[ctr];
+                xValues[ctr] = currentGCList[ctr];
+                yValues[ctr] = currentLrrList[ctr];
             }
             double sigma = 0;
-            Vector results = nLib.LinearRegression(xValues, yValues, modelFunctions, out sigma);
+            Vector results = LinearRegression(xValues, yValues, modelFunctions, out sigma);
                     
             intercept = results[0];
             slope = results[1];
