@@ -734,27 +734,27 @@ namespace cnvPartition
         // n1 is the outside count, (p2 - p1) + (p4 - p3), and n3 is the inside count.
         int n1 = p2[i] - p3[i] + p4 - p1;
         int n3 = p3[i] - p2[i] + 1;
-        float sum1 = 0;
-        float sum3 = 0;
-        double sumSquares1 = 0;
-        double sumSquares2 = 0;
+        float sumBeforeWindow = 0;
+        float sumBeforeBlock = 0;
+        double squaresBeforeBlock = 0;
+        double squaresBeforeWindow = 0;
 
         // The guards treat indices of 1 or less as a prefix sum of 0. With the leading zero in S,
         // S[0] would give the same value.
         if (p2[i] > 1)
         {
-          sum1 = S[p2[i] - 1];
-          sumSquares2 = S_squares[p2[i] - 1];
+          sumBeforeWindow = S[p2[i] - 1];
+          squaresBeforeWindow = S_squares[p2[i] - 1];
         }
 
         if (p1 > 1)
         {
-          sum3 = S[p1 - 1];
-          sumSquares1 = S_squares[p1 - 1];
+          sumBeforeBlock = S[p1 - 1];
+          squaresBeforeBlock = S_squares[p1 - 1];
         }
 
-        double sumV1 = S[p4] - S[p3[i]] + (sum1 - sum3);
-        double sumV2 = S[p3[i]] - sum1;
+        double sumV1 = S[p4] - S[p3[i]] + (sumBeforeWindow - sumBeforeBlock);
+        double sumV2 = S[p3[i]] - sumBeforeWindow;
         double v1 = sumV1 / n1;
         double v2 = sumV2 / n3;
 
@@ -776,8 +776,8 @@ namespace cnvPartition
           {
             float sd = 0;
             float sd2 = 0;
-            double sd1_1 = S_squares[p4] - S_squares[p3[i]] + (sumSquares2 - sumSquares1);
-            double sd2_1 = S_squares[p3[i]] - sumSquares2;
+            double sd1_1 = S_squares[p4] - S_squares[p3[i]] + (squaresBeforeWindow - squaresBeforeBlock);
+            double sd2_1 = S_squares[p3[i]] - squaresBeforeWindow;
             sd = (float)Math.Sqrt((sd1_1 - ((sumV1 * sumV1) / n1)) / (n1 - 1));
             sd2 = (float)Math.Sqrt((sd2_1 - ((sumV2 * sumV2) / n3)) / (n3 - 1));
 
@@ -839,21 +839,21 @@ namespace cnvPartition
       {
         int n1 = p2[i] - p3[i] + p4 - p1;
         int n3 = p3[i] - p2[i] + 1;
-        float sum1 = 0;
-        float sum3 = 0;
+        float sumBeforeWindow = 0;
+        float sumBeforeBlock = 0;
 
         if (p2[i] > 1)
         {
-          sum1 = S[p2[i] - 1];
+          sumBeforeWindow = S[p2[i] - 1];
         }
 
         if (p1 > 1)
         {
-          sum3 = S[p1 - 1];
+          sumBeforeBlock = S[p1 - 1];
         }
 
-        float sumV1 = S[p4] - S[p3[i]] + (sum1 - sum3);
-        float sumV2 = S[p3[i]] - sum1;
+        float sumV1 = S[p4] - S[p3[i]] + (sumBeforeWindow - sumBeforeBlock);
+        float sumV2 = S[p3[i]] - sumBeforeWindow;
         float v1 = sumV1 / n1;
         float v2 = sumV2 / n3;
 
@@ -1438,19 +1438,19 @@ namespace cnvPartition
         breakStarts.AddRange(allstarts);
         
         breakStarts.Sort();
-        int[] cs = new int[numSNPs];
+        int[] startMarks = new int[numSNPs];
         for (int i = 0; i < numSNPs; i++)
         {
-          // cs[i] marks the 1-based probe i + 1 as a region start. numRegions is read from the
-          // running count of those marks and bounds the loop that indexes breakStarts.
+          // startMarks[i] marks the 1-based probe i + 1 as a region start. numRegions is read from
+          // the running count of those marks and bounds the loop that indexes breakStarts.
           if (breakStarts.Contains(i + 1))
           {
-            cs[i] = 1;
+            startMarks[i] = 1;
           }
         }
 
-        int[] breakIndex = cumsum(cs);
-        int numRegions = breakIndex[cs.Length - 1];
+        int[] breakIndex = cumsum(startMarks);
+        int numRegions = breakIndex[startMarks.Length - 1];
         int[] estimates_cn = new int[numRegions];
         float[] estimates_conf = new float[numRegions];
         UpdateProgressMessage("Estimate copy number in each region...", projectData);
